@@ -103,7 +103,7 @@ public class scr_scene
         enemySub.discoverDistance = 10.0f;
         enemySub.scanAngle = 45.0f;
         enemySub.scanAccel = 60.0f;
-        enemySub.scanTopSpeed = 1.0f;
+        enemySub.scanTopSpeed = 2.0f;
         subObject.AddComponent<Rigidbody>();
         subObject.AddComponent<CapsuleCollider>().radius = 1.0f;
         subObject.AddComponent<AudioSource>().clip = new AudioClip("subExplosion");
