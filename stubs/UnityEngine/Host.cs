@@ -56,7 +56,7 @@ public static class Host
         Time.now += Time.deltaTime;
         foreach (MonoBehaviour behaviour in behaviours())
         {
-            if (behaviour.gameObject.inScene && behaviour.gameObject.activeInHierarchy && behaviour.enabled)
+            if (behaviour.gameObject.activeInHierarchy && behaviour.enabled)
             {
                 start(behaviour);
                 behaviour.send("Update");

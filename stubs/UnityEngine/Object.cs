@@ -39,11 +39,7 @@ public class Object
         root.name = source.name + "(Clone)";
         root.transform.position = position;
         root.transform.rotation = rotation;
-        foreach (GameObject copy in copies.Values.OfType<GameObject>())
-        {
-            copy.inScene = true;
-            Host.objects.Add(copy);
-        }
+        Host.objects.AddRange(copies.Values.OfType<GameObject>());
         return (T)copies[original];
     }
 
@@ -68,7 +64,6 @@ public class GameObject : Object
     public string tag = "Untagged";
     public Transform transform;
     internal readonly List<Component> components = new List<Component>();
-    internal bool inScene;
     private bool active = true;
 
     // A new object in the scene. Host.MakePrefab takes it out to keep as a prefab.
@@ -80,7 +75,6 @@ public class GameObject : Object
     {
         this.name = name;
         transform = AddComponent<Transform>();
-        this.inScene = inScene;
         if (inScene)
         {
             Host.objects.Add(this);
@@ -179,7 +173,6 @@ public class GameObject : Object
         {
             transform.parent.children.Remove(transform);
         }
-        inScene = false;
         Host.objects.Remove(this);
         foreach (Transform child in transform.children)
         {
