@@ -87,9 +87,15 @@ public static class Host
         return objects.Where(go => go.activeInHierarchy);
     }
 
+    // The components of that type on the active objects of the scene.
+    internal static IEnumerable<T> liveComponents<T>()
+    {
+        return live().SelectMany(go => go.components).OfType<T>();
+    }
+
     private static List<MonoBehaviour> behaviours()
     {
-        return live().SelectMany(go => go.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+        return liveComponents<MonoBehaviour>().Where(b => b.enabled).ToList();
     }
 
     private static void start(MonoBehaviour behaviour)

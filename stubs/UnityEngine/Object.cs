@@ -55,7 +55,7 @@ public class Object
 
     public static T FindObjectOfType<T>() where T : Object
     {
-        return Host.live().SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+        return Host.liveComponents<T>().FirstOrDefault();
     }
 }
 

@@ -131,7 +131,7 @@ public static class Physics
     // objects of every pair of colliders that has begun to overlap.
     internal static void step(float deltaTime)
     {
-        foreach (Rigidbody body in Host.live().SelectMany(go => go.components).OfType<Rigidbody>())
+        foreach (Rigidbody body in Host.liveComponents<Rigidbody>())
         {
             body.transform.position += body.velocity * deltaTime;
             float angle = body.angularVelocity.magnitude * deltaTime;
@@ -173,7 +173,7 @@ public static class Physics
 
     private static IEnumerable<Collider> colliders()
     {
-        return Host.live().SelectMany(go => go.components).OfType<Collider>().Where(c => c.enabled);
+        return Host.liveComponents<Collider>().Where(c => c.enabled);
     }
 
     private static bool overlaps(Collider a, Collider b)
