@@ -63,9 +63,8 @@ public class scr_Spawner : MonoBehaviour
 
     private void spawnMine()
     {
-        // The float range truncates to an index from 0 to 7, so SpawnerArray needs at least 8
-        // entries.
-        int randomIndex = (int)Random.Range(0f, 8f);
+        // Any of the spawn points.
+        int randomIndex = Random.Range(0, SpawnerArray.Length);
         Transform target = SpawnerArray[randomIndex];
         // Spawned objects are parented to the spawner.
         Transform mineTrans = Instantiate(Mine, target.position, target.rotation, transform).transform;
@@ -74,7 +73,7 @@ public class scr_Spawner : MonoBehaviour
     private void spawnSub()
     {
         Debug.Log("Spawning a sub!");
-        int randomIndex = (int)Random.Range(0f, 8f);
+        int randomIndex = Random.Range(0, SpawnerArray.Length);
         Transform target = SpawnerArray[randomIndex];
         Transform subTrans = Instantiate(enemySub, target.position, target.rotation, transform).transform;
     }

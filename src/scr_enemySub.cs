@@ -56,9 +56,9 @@ public class scr_enemySub : MonoBehaviour
         // This keeps a reference to the live transform, not a snapshot.
         originalTrans = this.transform;
         outerTurnL = originalTrans.rotation;
-        outerTurnL.y += scanAngle;
+        outerTurnL *= Quaternion.Euler(0, scanAngle, 0);
         outerTurnR = originalTrans.rotation;
-        outerTurnR.y -= scanAngle;
+        outerTurnR *= Quaternion.Euler(0, -scanAngle, 0);
         tm = TurningMode.FIRST;
     }
 
@@ -98,7 +98,7 @@ public class scr_enemySub : MonoBehaviour
             if (Mathf.Abs(Vector3.Distance(transform.position, playerPos.position)) < discoverDistance / 0.9)
             {
                 // Move if not at top speed
-                if (enemyRigidBody.velocity.x < topSpeed && enemyRigidBody.velocity.y < topSpeed && enemyRigidBody.velocity.z < topSpeed)
+                if (enemyRigidBody.velocity.magnitude < topSpeed)
                     enemyRigidBody.AddForce(forwardForce);
             }
         }
@@ -122,11 +122,11 @@ public class scr_enemySub : MonoBehaviour
     private void IdleMovement()
     {
         // Check to see if scanning directions
-        if(Mathf.Abs(((enemyRigidBody.rotation.eulerAngles.y) - outerTurnL.y)) < TURN_MARGIN && tm != TurningMode.RIGHT)
+        if(Mathf.Abs(Mathf.DeltaAngle(enemyRigidBody.rotation.eulerAngles.y, outerTurnL.eulerAngles.y)) < TURN_MARGIN && tm != TurningMode.RIGHT)
         {
             tm = TurningMode.RIGHT;
         }
-        else if(Mathf.Abs(((enemyRigidBody.rotation.eulerAngles.y) - outerTurnR.y) - 360) < TURN_MARGIN && tm != TurningMode.LEFT)
+        else if(Mathf.Abs(Mathf.DeltaAngle(enemyRigidBody.rotation.eulerAngles.y, outerTurnR.eulerAngles.y)) < TURN_MARGIN && tm != TurningMode.LEFT)
         {
             tm = TurningMode.LEFT;
         }
@@ -142,7 +142,7 @@ public class scr_enemySub : MonoBehaviour
             // Turn left
             else if(tm == TurningMode.RIGHT)
             {
-                if (enemyRigidBody.angularVelocity.y < scanTopSpeed)
+                if (enemyRigidBody.angularVelocity.y > -scanTopSpeed)
                     enemyRigidBody.AddTorque(0, -Time.deltaTime * scanAccel, 0);
             }
         }

@@ -39,10 +39,9 @@ public class scr_inputHandler : MonoBehaviour
 
     private void checkMovement()
     {
-        // Scaled by the fixed step rather than deltaTime, so the per-frame amount doesn't vary
-        // with frame rate.
-        float horizVelocity = Input.GetAxisRaw("Horizontal") * Time.fixedDeltaTime;
-        float vertVelocity = Input.GetAxisRaw("Vertical") * Time.fixedDeltaTime;
+        // Scaled by deltaTime, so the turn and thrust per second don't vary with frame rate.
+        float horizVelocity = Input.GetAxisRaw("Horizontal") * Time.deltaTime;
+        float vertVelocity = Input.GetAxisRaw("Vertical") * Time.deltaTime;
 
         // Skips the call when there is no input.
         if (horizVelocity > 0 || horizVelocity < 0)

@@ -31,6 +31,8 @@ public class scr_player : MonoBehaviour
     // Death collision
     private void OnTriggerEnter(Collider other)
     {
+        // Only the hit that takes the health to 0 or below kills.
+        bool wasAlive = health > 0;
         // An enemy sub costs 2 health and a mine costs 5, so from 10 health two mines kill.
         if (other.CompareTag("Enemy"))
         {
@@ -45,7 +47,7 @@ public class scr_player : MonoBehaviour
         }
 
         //Death sound and distructions
-        if (health <= 0)
+        if (health <= 0 && wasAlive)
         {
             deathSource.clip = death;
             deathSource.Play();

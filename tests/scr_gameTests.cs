@@ -73,13 +73,21 @@ public class scr_gameTests
     public void verticalMovesAlongTheFacingAndHorizontalTurnsSubAndWheel()
     {
         startQuiet();
-        scene.play("45 Horizontal=1");
+        scene.play("54 Horizontal=1");
         Assert.Equal(45.0f, scene.player.transform.rotation.eulerAngles.y, 1);
-        Assert.Equal(90.0f, scene.wheel.transform.rotation.eulerAngles.y, 1);
+        Assert.Equal(99.0f, scene.wheel.transform.rotation.eulerAngles.y, 1);
         scene.play("60 Vertical=1");
         Vector3 moved = scene.player.transform.position;
-        Assert.True(moved.x > 0.2f);
+        Assert.Equal(0.5f, scene.player.GetComponent<Rigidbody>().velocity.magnitude, 3);
         Assert.Equal(moved.x, moved.z, 3);
+
+        // A second at 30 frames a second turns as far as at 60.
+        Host.SetAxis("Horizontal", 1);
+        for (int frame = 0; frame < 30; frame++)
+        {
+            Host.Frame(1.0f / 30.0f);
+        }
+        Assert.Equal(95.0f, scene.player.transform.rotation.eulerAngles.y, 1);
     }
 
     [Fact]
@@ -98,7 +106,7 @@ public class scr_gameTests
     public void fFiresALevelShotAlongTheFacingOncePerFireDelay()
     {
         startQuiet();
-        scene.play("30 Horizontal=1");
+        scene.play("36 Horizontal=1");
         scene.play("1 F");
         scene.play("5 F");
         GameObject shot = Assert.Single(tagged("PlayerWeapon"));
@@ -188,14 +196,22 @@ public class scr_gameTests
         until(() => sub.angularVelocity.y < 0, 600);
         Assert.Equal(Vector3.zero, sub.transform.position - new Vector3(0, 0, 15));
 
+        // A sub placed turned sweeps about its own heading.
+        GameObject turned = Object.Instantiate(scene.enemySub.gameObject, new Vector3(0, 0, -15), Quaternion.Euler(0, 90, 0));
+        Rigidbody turnedBody = turned.GetComponent<Rigidbody>();
+        turnedBody.angularVelocity = Vector3.zero;
+        until(() => turnedBody.angularVelocity.y < 0, 200);
+        Assert.InRange(turnedBody.rotation.eulerAngles.y, 150, 170);
+        Object.Destroy(turned);
+
         sub.transform.position = new Vector3(0, 0, 8);
         sub.rotation = Quaternion.LookRotation(new Vector3(0, 0, -1));
         sub.angularVelocity = Vector3.zero;
         until(() => sub.velocity.z < -0.5f, 120);
-        until(() => scene.player.health < 0, 300);
+        until(() => sub.velocity.z < -3.1f || scene.player.health < 0, 300);
+        Assert.True(sub.velocity.z > -3.1f);
         Assert.False(scene.enemySub.model.activeSelf);
-        // The player died of it, so time runs at 0.45.
-        scene.play("210");
+        scene.play("100");
         Assert.Empty(tagged("Enemy"));
     }
 

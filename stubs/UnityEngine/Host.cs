@@ -48,11 +48,11 @@ public static class Host
         Input.axes[axisName] = Math.Clamp(value, -1.0f, 1.0f);
     }
 
-    // One frame: Start where due, Update on every enabled behaviour of every active object, the
-    // physics step, then the destroys that are due.
-    public static void Frame()
+    // One frame of the given step: Start where due, Update on every enabled behaviour of every
+    // active object, the physics step, then the destroys that are due.
+    public static void Frame(float step = frameTime)
     {
-        Time.deltaTime = frameTime * Time.timeScale;
+        Time.deltaTime = step * Time.timeScale;
         Time.now += Time.deltaTime;
         foreach (MonoBehaviour behaviour in behaviours())
         {

@@ -171,6 +171,12 @@ public struct Quaternion
         }
     }
 
+    // First b, then a.
+    public static Quaternion operator *(Quaternion a, Quaternion b)
+    {
+        return from(a.numerics * b.numerics);
+    }
+
     public static Vector3 operator *(Quaternion rotation, Vector3 point)
     {
         return Vector3.from(Numerics.Vector3.Transform(point.numerics, rotation.numerics));
@@ -180,12 +186,6 @@ public struct Quaternion
     {
         angle %= 360.0f;
         return angle < 0 ? angle + 360.0f : angle;
-    }
-
-    // First b, then a.
-    internal static Quaternion combine(Quaternion a, Quaternion b)
-    {
-        return from(a.numerics * b.numerics);
     }
 
     internal static Quaternion inverse(Quaternion rotation)
@@ -215,6 +215,12 @@ public static class Mathf
     {
         return Math.Abs(f);
     }
+
+    // The shortest turn from current to target, from -180 up to 180 degrees.
+    public static float DeltaAngle(float current, float target)
+    {
+        return ((target - current) % 360.0f + 540.0f) % 360.0f - 180.0f;
+    }
 }
 
 public static class Random
@@ -226,6 +232,12 @@ public static class Random
     {
         float value = min + generator.NextSingle() * (max - min);
         return value < max ? value : min;
+    }
+
+    // An int from min up to, but not including, max.
+    public static int Range(int min, int max)
+    {
+        return generator.Next(min, max);
     }
 }
 

@@ -261,8 +261,8 @@ public class Transform : Component
 
     public Quaternion rotation
     {
-        get { return parentTransform == null ? localRotation : Quaternion.combine(parentTransform.rotation, localRotation); }
-        set { localRotation = parentTransform == null ? value : Quaternion.combine(Quaternion.inverse(parentTransform.rotation), value); }
+        get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+        set { localRotation = parentTransform == null ? value : Quaternion.inverse(parentTransform.rotation) * value; }
     }
 
     // Setting the parent keeps the world position and rotation.
@@ -298,7 +298,7 @@ public class Transform : Component
     // Turns by Euler angles in degrees about the transform's own axes.
     public void Rotate(Vector3 eulers)
     {
-        rotation = Quaternion.combine(rotation, Quaternion.Euler(eulers.x, eulers.y, eulers.z));
+        rotation = rotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
     }
 
     public void Rotate(float xAngle, float yAngle, float zAngle)

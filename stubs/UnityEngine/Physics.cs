@@ -137,7 +137,7 @@ public static class Physics
             float angle = body.angularVelocity.magnitude * deltaTime;
             if (angle > 0)
             {
-                body.rotation = Quaternion.combine(Quaternion.axisAngle(body.angularVelocity.normalized, angle), body.rotation);
+                body.rotation = Quaternion.axisAngle(body.angularVelocity.normalized, angle) * body.rotation;
             }
         }
 
