@@ -67,7 +67,7 @@ public class scr_Spawner : MonoBehaviour
         int randomIndex = Random.Range(0, SpawnerArray.Length);
         Transform target = SpawnerArray[randomIndex];
         // Spawned objects are parented to the spawner.
-        Transform mineTrans = Instantiate(Mine, target.position, target.rotation, transform).transform;
+        Instantiate(Mine, target.position, target.rotation, transform);
     }
 
     private void spawnSub()
@@ -75,7 +75,7 @@ public class scr_Spawner : MonoBehaviour
         Debug.Log("Spawning a sub!");
         int randomIndex = Random.Range(0, SpawnerArray.Length);
         Transform target = SpawnerArray[randomIndex];
-        Transform subTrans = Instantiate(enemySub, target.position, target.rotation, transform).transform;
+        Instantiate(enemySub, target.position, target.rotation, transform);
     }
 
     /// <summary>
