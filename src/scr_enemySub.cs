@@ -71,9 +71,9 @@ public class scr_enemySub : MonoBehaviour
         //Set up raycast
         RaycastHit hit;
         // Cast along the sub's facing, limited to discoverDistance.
-        Ray downRay = new Ray(transform.position, transform.forward);
+        Ray forwardRay = new Ray(transform.position, transform.forward);
         // See if raycast hit target
-        if (Physics.Raycast(downRay, out hit, discoverDistance))
+        if (Physics.Raycast(forwardRay, out hit, discoverDistance))
         {
             if (hit.collider.tag == "Player")
             {
