@@ -148,7 +148,7 @@ public class scr_gameManager : MonoBehaviour
         mineCount = 30;
         tempMineCount = mineCount;
         subCount = 3;
-        tempSubCount = 3;
+        tempSubCount = subCount;
         mineDelay = 1.0f;
         subDelay = 10.0f;
         round = 0;
